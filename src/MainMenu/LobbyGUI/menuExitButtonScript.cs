@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class menuExitButtonScript : MonoBehaviour {
+
+	void OnClick()
+	{
+		Application.Quit();
+	}
+}
