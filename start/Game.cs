@@ -27,6 +27,7 @@ public static class Game
 		{
 			engine = new Engine(n.ToString());
 			engine.LoadLevel(0);
+			Engine.Wait(Engine.deltaTime);
 		}
 		return engine;
 	}
@@ -47,7 +48,7 @@ public static class Game
 	public static bool Type(int n, string path, string text) { return As(n, path, go => UICamera.Type(go, text)); }
 	public static bool Select(int n, string path, string item) { return As(n, path, go => UICamera.Select(go, item)); }
 
-	static KeyCode Key(string key) { return Enum.Parse<KeyCode>(key, true); }
+	static KeyCode Key(string key) { return Enum.Parse<KeyCode>(char.IsDigit(key[0]) ? "Alpha" + key : key, true); }
 	public static void Press(int n, string key) { Player(n).SetKey(Key(key), true); }
 	public static void Release(int n, string key) { Player(n).SetKey(Key(key), false); }
 	public static void Key(int n, string key) { Player(n).Tap(Key(key)); }

@@ -14,7 +14,7 @@ public class UIInput : MonoBehaviour
 		{
 			if(value == mValue) return;
 			mValue = value;
-			EventDelegate.Execute(onChange);
+			if(enabled) EventDelegate.Execute(onChange);
 		}
 	}
 }
@@ -58,14 +58,4 @@ public class UITable : MonoBehaviour
 	}
 }
 
-public class UIGrid : MonoBehaviour
-{
-	public float rowHeight = 30f;
-
-	public void Reposition()
-	{
-		int i = 0;
-		foreach(Transform child in transform)
-			if(child.gameObject.activeSelf) child.localPosition = new Vector3(0f, -rowHeight * i++, 0f);
-	}
-}
+public class UIGrid : UITable {}

@@ -17,7 +17,7 @@ public static class UICamera
 		if(toggle != null) toggle.value = !toggle.value;
 		UIButton button = go.GetComponent<UIButton>();
 		if(button != null) EventDelegate.Execute(button.onClick);
-		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 

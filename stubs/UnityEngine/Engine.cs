@@ -151,7 +151,7 @@ namespace UnityEngine
 
 		void Collect(GameObject go, List<GameObject> list)
 		{
-			if(!go.activeSelf)
+			if(!go.activeSelf || go.doomed)
 				return;
 			list.Add(go);
 			foreach(Transform child in go.transform.children)
@@ -168,7 +168,7 @@ namespace UnityEngine
 
 		IEnumerable<MonoBehaviour> Behaviours()
 		{
-			return ActiveObjects().SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(b => b.enabled && !b.destroyed).ToList();
+			return ActiveObjects().SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(b => b.enabled && !b.doomed && !b.destroyed).ToList();
 		}
 
 		internal void Broadcast(string methodName, object value)
@@ -381,7 +381,7 @@ namespace UnityEngine
 
 		void Physics()
 		{
-			List<Collider> colliders = ActiveObjects().SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled).ToList();
+			List<Collider> colliders = ActiveObjects().SelectMany(go => go.GetComponents<Collider>()).Where(c => c.enabled && !c.doomed).ToList();
 			HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
 			for(int i = 0; i < colliders.Count; i++)
 				for(int j = i + 1; j < colliders.Count; j++)

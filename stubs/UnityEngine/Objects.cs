@@ -11,7 +11,7 @@ namespace UnityEngine
 	public class Object
 	{
 		string objectName = "";
-		internal bool destroyed;
+		internal bool destroyed, doomed;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
@@ -27,6 +27,8 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.current.Instantiate((GameObject)original, position, rotation); }
 		public static void Destroy(Object obj, float t = 0f)
 		{
+			if(obj != null)
+				obj.doomed |= t <= 0;
 			if(obj != null)
 				Engine.current.destroys.Add(new KeyValuePair<Object, double>(obj, Engine.time + t));
 		}
