@@ -1,5 +1,6 @@
 // Starts the copies of the game (one a player) and drives them as the player's mouse and keyboard would.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -33,6 +34,7 @@ public static class Game
 	}
 
 	public static GameObject Find(int n, string path) { return Player(n).Find(path); }
+	public static List<GameObject> FindAll(int n, string path) { return Player(n).FindAll(path); }
 
 	static bool As(int n, string path, Func<GameObject, bool> act)
 	{
@@ -59,11 +61,12 @@ public static class Game
 
 	public static string Show(int n, string path)
 	{
-		GameObject go = Find(n, path);
-		if(go == null)
+		List<GameObject> found = FindAll(n, path);
+		if(found.Count == 0)
 			return "no object " + path;
 		StringBuilder text = new StringBuilder();
-		Show(go.transform, 0, text);
+		foreach(GameObject go in found)
+			Show(go.transform, 0, text);
 		return text.ToString().TrimEnd();
 	}
 

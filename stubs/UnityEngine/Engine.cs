@@ -69,14 +69,14 @@ namespace UnityEngine
 			return go;
 		}
 
-		public GameObject Find(string path)
+		public GameObject Find(string path) { return FindAll(path).FirstOrDefault(); }
+
+		// Every object at that path: several roots may have the same name (the ninjas).
+		public List<GameObject> FindAll(string path)
 		{
 			string[] parts = path.Split(new[] { '/' }, 2);
-			GameObject root = roots.FirstOrDefault(r => r.name == parts[0]);
-			if(root == null || parts.Length == 1)
-				return root;
-			Transform t = root.transform.Find(parts[1]);
-			return t == null ? null : t.gameObject;
+			return roots.Where(r => r.name == parts[0]).Select(r => parts.Length == 1 ? r.transform : r.transform.Find(parts[1]))
+				.Where(t => t != null).Select(t => t.gameObject).ToList();
 		}
 
 		public void SetKey(KeyCode key, bool held) { keyEvents.Add(new KeyValuePair<KeyCode, bool>(key, held)); }
