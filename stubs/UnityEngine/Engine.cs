@@ -105,7 +105,7 @@ namespace UnityEngine
 			{
 				for(Type t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
 					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-						.FirstOrDefault(mi => mi.Name == methodName && mi.GetParameters().Length <= 1);
+						.FirstOrDefault(mi => mi.Name == methodName);
 				methods[key] = m;
 			}
 			return m;
@@ -115,7 +115,7 @@ namespace UnityEngine
 		internal static object Call(MonoBehaviour target, string methodName, object value)
 		{
 			MethodInfo m = Method(target.GetType(), methodName);
-			return m == null ? null : Invoke(target, m, m.GetParameters().Length == 0 ? null : new[] { value });
+			return m == null || m.GetParameters().Length > 1 ? null : Invoke(target, m, m.GetParameters().Length == 0 ? null : new[] { value });
 		}
 
 		internal static object Invoke(object target, MethodInfo m, object[] args)

@@ -387,9 +387,7 @@ namespace UnityEngine
 		{
 			foreach(MonoBehaviour b in v.gameObject.GetComponents<MonoBehaviour>())
 			{
-				MethodInfo m = null;
-				for(Type t = b.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-					m = t.GetMethod("OnSerializeNetworkView", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				MethodInfo m = Method(b.GetType(), "OnSerializeNetworkView");
 				if(m != null)
 					Invoke(b, m, new object[] { stream, new NetworkMessageInfo { sender = new NetworkPlayer(v.viewID.ownerIndex) } });
 			}
