@@ -272,9 +272,8 @@ namespace UnityEngine
 				if(d.Value > time + 1e-6)
 					continue;
 				destroys.Remove(d);
-				GameObject go = d.Key as GameObject;
-				if(go != null)
-					DestroyObject(go);
+				if(d.Key is GameObject)
+					DestroyObject((GameObject)d.Key);
 				else
 					DestroyComponent((Component)d.Key);
 			}
@@ -333,10 +332,18 @@ namespace UnityEngine
 						if(f.IsInitOnly)
 							continue;
 						object v = f.GetValue(pair.Key);
-						Object mapped;
-						if(v is Object && map.TryGetValue((Object)v, out mapped))
-							v = mapped;
-						f.SetValue(pair.Value, v);
+						IList list = v as IList;
+						if(list != null)
+						{
+							IList copy = v is Array ? (IList)((Array)v).Clone() : (IList)Activator.CreateInstance(v.GetType());
+							for(int i = 0; i < list.Count; i++)
+								if(copy is Array)
+									copy[i] = Mapped(map, list[i]);
+								else
+									copy.Add(Mapped(map, list[i]));
+							v = copy;
+						}
+						f.SetValue(pair.Value, Mapped(map, v));
 					}
 				}
 			}
@@ -350,6 +357,12 @@ namespace UnityEngine
 			}
 			Wake(clone);
 			return clone;
+		}
+
+		static object Mapped(Dictionary<Object, Object> map, object v)
+		{
+			Object mapped;
+			return v is Object && map.TryGetValue((Object)v, out mapped) ? mapped : v;
 		}
 
 		GameObject Clone(GameObject original, Dictionary<Object, Object> map, Transform parent)

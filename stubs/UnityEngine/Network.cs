@@ -113,8 +113,6 @@ namespace UnityEngine
 			string key = id.key;
 			int sender = e.playerIndex;
 			Action run = () => Engine.current.Execute(key, name, args, sender);
-			if(mode == RPCMode.All || mode == RPCMode.AllBuffered)
-				e.Execute(key, name, args, sender);
 			if(mode == RPCMode.Server)
 			{
 				if(e.isClient)
@@ -125,6 +123,8 @@ namespace UnityEngine
 				peer.inbox.Enqueue(run);
 			if(mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered)
 				e.Buffer(sender, group, run);
+			if(mode == RPCMode.All || mode == RPCMode.AllBuffered)
+				e.Execute(key, name, args, sender);
 		}
 
 		public void RPC(string name, NetworkPlayer target, params object[] args)

@@ -58,9 +58,9 @@ public class charInfoScript : MonoBehaviour {
 		if(damage && currentChakra == 0f){
 			isAlive = false;
 			death++;
+			networkView.RPC("AddKill", NetworkView.Find(attacker).owner);
 			igm.networkView.RPC("UpdateKillDeadPanel", RPCMode.AllBuffered, team, spawnIndex, death, "death");
 			igm.networkView.RPC("UpdateTicketBar", RPCMode.AllBuffered, team);
-			networkView.RPC("AddKill", NetworkView.Find(attacker).owner);
 			
 			mainCharacter.GetComponent<networkAnimator>().ChangeAnimationState("die", "True", "bool", 1.0f);
 			mainCharacter.networkView.RPC("DisableOrEnableCollisions", RPCMode.AllBuffered, false);
