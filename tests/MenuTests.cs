@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,13 +9,11 @@ public class MenuTests : Play
 	static string Name(int n, string side, int row) { return Text(n, Row(side, row) + (side == "Spectator" ? "/Label" : "/Sprite/Name")); }
 	static void Side(int n, string side) { Game.Click(n, L + side); Game.Wait(0.1f); }
 
-	// The next start of the program: new copies, the same prefs file read again under an equal path.
+	// The next start of the program: new copies, the same prefs file read again.
 	static void Restart()
 	{
-		string p = Engine.prefsPath;
 		Game.Reset();
 		Game.Setup();
-		Engine.prefsPath = Path.Combine(Path.GetDirectoryName(p), ".", Path.GetFileName(p));
 	}
 
 	[Fact]

@@ -50,6 +50,7 @@ namespace UnityEngine
 			servers.Clear();
 			time = 0;
 			current = null;
+			PlayerPrefs.values = null;
 		}
 
 		public void Do(Action a)

@@ -168,7 +168,7 @@ namespace UnityEngine
 	// Kept in a file (Engine.prefsPath), shared by every copy, as on one machine.
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, string> values;
+		internal static Dictionary<string, string> values;
 		static string loadedFrom;
 
 		static Dictionary<string, string> Values
