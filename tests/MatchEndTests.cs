@@ -80,18 +80,22 @@ public class MatchEndTests : Play
 	[Fact]
 	public void J18_HealthPacks()
 	{
+		// Packs fall at random: a pack next to the chosen one may be taken too, each giving its 25%.
 		Match("Fire $1", "Water $5", "Team B", "Max Chakra", "50");
 		List<GameObject> packs = Game.FindAll(1, P);
-		GameObject pack = packs.First(g => packs.All(h => h == g || Vector3.Distance(h.transform.position, g.transform.position) > 5));
-		Vector3 p = pack.transform.position;
+		GameObject pack = packs[0];
+		Vector3 p = pack.transform.position, away = packs.Count > 1 ? p - packs.Skip(1).OrderBy(g => Vector3.Distance(g.transform.position, p)).First().transform.position : Vector3.forward;
+		Vector3 off = p + away.normalized * 3;
 		Walk(1, p.x, p.z, 11);
 		Assert.Contains(pack, Game.FindAll(1, P));
-		Game.Mouse(1, p.x + 3, p.z);
-		Cast(1, "SARE!");
-		Walk(1, p.x + 3, p.z, 1);
+		Game.Mouse(1, off.x, off.z);
+		Cast(1, "SARE!SARE!");
+		Walk(1, off.x, off.z, 1);
 		Walk(1, p.x, p.z, 1);
-		Assert.InRange(Chakra(1), 42, 44);
+		int taken = packs.Count - Game.FindAll(1, P).Count;
 		Assert.DoesNotContain(pack, Game.FindAll(1, P));
+		Assert.InRange(Chakra(1), 10 + 12.5f * taken, 12 + 12.5f * taken);
+		Assert.Equal(packs.Count - taken, Game.FindAll(2, P).Count);
 		Assert.DoesNotContain(Game.FindAll(2, P), g => g.transform.position == p);
 	}
 
