@@ -40,15 +40,18 @@ public class MatchEndTests : Play
 		}
 	}
 
-	// The victim v spends its chakra and runs to the killer k, who hits it with a Fireball and a Fire Wall.
+	// The victim v spends its chakra on two Fireballs thrown behind it; the killer k runs up to it and hits it
+	// with a Fireball (the killer's path may cross health packs, the victim's does not).
 	static void Kill(int k, int v)
 	{
-		float x = k == 1 ? -18 : 18;
-		Cast(v, "SARE!!WCAE!");
-		Game.Press(v, "LeftShift");
-		Walk(v, x, -10, 5);
+		float x = k == 1 ? 20 : -20;
+		Game.Mouse(v, 2 * x, -10);
+		Cast(v, "SARE!!");
+		Game.Press(k, "LeftShift");
+		Walk(k, x * 0.9f, -10, 5);
+		Game.Release(k, "LeftShift");
 		Game.Mouse(k, x, -10);
-		Cast(k, "SARE!WCAE!");
+		Cast(k, "SARE!");
 	}
 
 	[Fact]

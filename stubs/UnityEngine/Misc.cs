@@ -131,7 +131,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; private set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
 		internal Collision(Collider other) { collider = other; }
 	}
 

@@ -9,8 +9,8 @@ namespace UnityEngine
 {
 	public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
 	public enum NetworkConnectionError { NoError, CreateSocketOrThreadFailure, ConnectionFailed, InvalidPassword, TooManyConnectedPlayers }
-	public enum NetworkDisconnection { LostConnection, Disconnected }
-	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed, Unreliable }
+	public enum NetworkDisconnection { Disconnected }
+	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed }
 
 	[AttributeUsage(AttributeTargets.Method)]
 	public class RPC : Attribute {}
@@ -51,7 +51,6 @@ namespace UnityEngine
 		internal readonly List<object> values;
 		int next;
 		public bool isWriting { get; private set; }
-		public bool isReading { get { return !isWriting; } }
 		internal BitStream(List<object> values, bool writing) { this.values = values; isWriting = writing; }
 		void Serialize<T>(ref T value)
 		{
