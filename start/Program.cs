@@ -9,6 +9,7 @@ static class Program
 	static void Main()
 	{
 		Game.Setup();
+		Game.Player(1);
 		string line;
 		while((line = Console.ReadLine()) != null)
 		{
