@@ -92,8 +92,8 @@ public static class Game
 	{
 		switch(c)
 		{
-			case UILabel l: return " \"" + l.text + "\"";
-			case UISprite s: return " sprite=" + s.spriteName + (s.fillAmount < 1f ? " fill=" + F(s.fillAmount, 2) : "");
+			case UILabel l: return " \"" + l.text + "\"" + Tint(l);
+			case UISprite s: return " sprite=" + s.spriteName + (s.fillAmount < 1f ? " fill=" + F(s.fillAmount, 2) : "") + Tint(s);
 			case UITexture x: return " texture=" + (x.mainTexture == null ? "none" : x.mainTexture.name);
 			case UIInput i: return " input=\"" + i.value + "\"" + (i.enabled ? "" : " disabled");
 			case UIToggle t: return " toggle=" + t.value;
@@ -108,6 +108,8 @@ public static class Game
 		}
 		return "";
 	}
+
+	static string Tint(UIWidget w) { return w.color.r == 1f && w.color.g == 1f && w.color.b == 1f ? "" : " color=" + w.color; }
 
 	static string F(float v, int digits = 1) { return Math.Round(v, digits).ToString(CultureInfo.InvariantCulture); }
 }
