@@ -282,10 +282,10 @@ namespace UnityEngine
 
 		void DestroyComponent(Component c)
 		{
+			if(c is NetworkView)
+				((NetworkView)c).viewID = NetworkViewID.unassigned;
 			c.destroyed = true;
 			c.gameObject.components.Remove(c);
-			if(c is NetworkView)
-				views.Remove(((NetworkView)c).viewID.key ?? "");
 		}
 
 		internal void DestroyObject(GameObject go)
