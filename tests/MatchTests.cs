@@ -17,7 +17,7 @@ public class MatchTests : Play
 	static void Near(float x, float z, Vector3 p, float tol = .3f) { Is(x, p.x, tol); Is(z, p.z, tol); }
 	static void Go(int n, float x, float z) { Game.Mouse(n, x, z); Game.Key(n, "Mouse0"); }
 	static void Cast(int n, float x, float z) { Game.Mouse(n, x, z); Game.Key(n, "Mouse1"); Game.Wait(.1f); }
-	static void Seals(int n, string keys) { foreach(char c in keys) { Game.Key(n, c.ToString()); Game.Wait(.04f); } }
+	static void Seals(int n, string keys) { foreach(char c in keys) Game.Key(n, c.ToString()); Game.Wait(.04f * keys.Length); }
 	static string Queue(int n) { return string.Join(" ", Enumerable.Range(1, 6).Where(i => Shown(n, Q + i)).Select(i => Sprite(n, Q + i))); }
 
 	[Fact]

@@ -211,17 +211,22 @@ namespace UnityEngine
 			up.Clear();
 			scrollThisFrame = scroll;
 			scroll = 0;
-			List<KeyValuePair<KeyCode, bool>> events = keyEvents.ToList();
-			keyEvents.Clear();
-			foreach(KeyValuePair<KeyCode, bool> e in events)
+			// A tap ends this frame's input: its release and the events after it come next frame.
+			int i = 0;
+			for(; i < keyEvents.Count; i++)
 			{
+				KeyValuePair<KeyCode, bool> e = keyEvents[i];
 				if(e.Value && held.Add(e.Key))
 					down.Add(e.Key);
 				if(!e.Value && held.Remove(e.Key))
 					up.Add(e.Key);
 				if(e.Value && taps.Remove(e.Key))
-					SetKey(e.Key, false);
+				{
+					keyEvents[i] = new KeyValuePair<KeyCode, bool>(e.Key, false);
+					break;
+				}
 			}
+			keyEvents.RemoveRange(0, i);
 		}
 
 		internal Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
