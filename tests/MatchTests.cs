@@ -46,6 +46,9 @@ public class MatchTests : Play
 		Game.Wait(20.1f);
 		Assert.Equal("01 : 40", Text(2, G + "Timer/Time"));
 		Assert.InRange(Count(2, "HealthPack_25_(Clone)") - packs, 2, 4);
+		// A player who joins the running match loads Map1 before the buffered calls reach its objects.
+		Join(3, "Kakashi");
+		Assert.Equal("Naruto Sasuke", Text(3, G + "Player List/PlayerRow1/Name") + " " + Text(3, G + "Player List/PlayerRow7/Name"));
 	}
 
 	[Fact]

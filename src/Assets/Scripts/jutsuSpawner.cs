@@ -41,7 +41,7 @@ public class jutsuSpawner : MonoBehaviour {
 	public void SpawnJutsu(jutsuScript.Jutsu js){
 		if(cis.currentChakra >= js.chakraConsumption){
 			if(currentJutsu != null){
-				if(currentJutsu.damageType.Equals("PerSecond") && currentJutsu != js){
+				if(currentJutsu.damageType.Equals("PerSecond")){
 					Network.Destroy(currentJutsuObj.networkView.viewID);
 				}
 			}
@@ -346,7 +346,7 @@ public class jutsuSpawner : MonoBehaviour {
 		if(networkView.isMine && currentJutsu != null){
 			cis.DecreaseChakra(currentJutsu.chakraConsumption, "consumption",
 								NetworkViewID.unassigned, NetworkViewID.unassigned);
-			networkView.RPC("_SpawnJutsu",RPCMode.OthersBuffered, name, viewID);
+			networkView.RPC("_SpawnJutsu",RPCMode.Others, name, viewID);
 		}
 	}
 	

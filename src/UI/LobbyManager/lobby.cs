@@ -295,6 +295,8 @@ public class lobbyManagerScript : MonoBehaviour {
 		NetworkConnectionError error = Network.InitializeServer(playerCount, port, useNat);
 		if(error != NetworkConnectionError.NoError)
 		{
+			feedbackLabel.GetComponent<UILabel>().text = error.ToString();
+			feedbackPanel.SetActive(true);
 			return;
 		}
 	}
@@ -411,6 +413,8 @@ public class lobbyManagerScript : MonoBehaviour {
 		}
 		if(error != NetworkConnectionError.NoError)
 		{
+			feedbackLabel.GetComponent<UILabel>().text = error.ToString();
+			feedbackPanel.SetActive(true);
 			return;
 		}
 

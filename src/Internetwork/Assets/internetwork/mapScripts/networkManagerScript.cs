@@ -33,7 +33,7 @@ public class networkManagerScript : MonoBehaviour {
     public int bluePoints;
     public int spawnTime;
     
-    void OnAwake()
+    void Awake()
     {
 
         DontDestroyOnLoad (this.gameObject);
@@ -111,7 +111,7 @@ public class networkManagerScript : MonoBehaviour {
 		Network.RemoveRPCsInGroup(0);
 		Network.RemoveRPCsInGroup(1);
 		
-		networkView.RPC("LoadLevel", RPCMode.AllBuffered, "Map1", lastLevelPrefix + 1);
+		networkView.RPC("LoadLevel", RPCMode.OthersBuffered, "Map1", lastLevelPrefix + 1);
 
 		if(Network.isServer)
 		{
@@ -133,8 +133,6 @@ public class networkManagerScript : MonoBehaviour {
 		
         Application.LoadLevel(level);
 
-        Network.isMessageQueueRunning = true;
-
         // Re-Enable Sending
         Network.SetSendingEnabled(0, true);
 
@@ -149,6 +147,8 @@ public class networkManagerScript : MonoBehaviour {
 
     void OnLevelWasLoaded(int level)
     {
+        Network.isMessageQueueRunning = true;
+
         if (level == 1)
         {
             CancelInvoke("Temp");
