@@ -42,7 +42,7 @@ public class lobbyManagerScript : MonoBehaviour {
 	int port = 1923;
 
 	string[] ninjaTypes = { "Fire", "Wind", "Lightning", "Earth", "Water", "Medic" };
-	string[] profix = { " $1", " $2", " $3", " $4", " $5", " $6" };
+	string[] suffixes = { " $1", " $2", " $3", " $4", " $5", " $6" };
 
 	void Awake()
 	{
@@ -597,11 +597,11 @@ public class lobbyManagerScript : MonoBehaviour {
 	{
 		if(team == 1)
 		{
-			teamARows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + profix[ninjaType];
+			teamARows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + suffixes[ninjaType];
 		}
 		else if(team == 2)
 		{
-			teamBRows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + profix[ninjaType];
+			teamBRows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + suffixes[ninjaType];
 		}
 	}
 
@@ -646,7 +646,7 @@ public class lobbyManagerScript : MonoBehaviour {
 			teamARows[rowIndex].transform.FindChild("Popup List").GetComponent<UIButton>().isEnabled = false;
 			teamARows[rowIndex].transform.FindChild("Toggle").GetComponent<UIButton>().isEnabled = false;
 		}
-		teamARows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + profix[ninjaType];
+		teamARows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + suffixes[ninjaType];
 		teamARows[rowIndex].transform.FindChild("Sprite").GetChild(0).GetComponent<UILabel>().text = name;
 		teamARows[rowIndex].transform.FindChild("Toggle").GetComponent<UIToggle>().value = ready;
 		teamARows[rowIndex].SetActive(true);
@@ -666,7 +666,7 @@ public class lobbyManagerScript : MonoBehaviour {
 			teamBRows[rowIndex].transform.FindChild("Popup List").GetComponent<UIButton>().isEnabled = false;
 			teamBRows[rowIndex].transform.FindChild("Toggle").GetComponent<UIButton>().isEnabled = false;
 		}
-		teamBRows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + profix[ninjaType];
+		teamBRows[rowIndex].transform.FindChild("Popup List").GetComponent<UIPopupList>().value = ninjaTypes[ninjaType] + suffixes[ninjaType];
 		teamBRows[rowIndex].transform.FindChild("Sprite").GetChild(0).GetComponent<UILabel>().text = name;
 		teamBRows[rowIndex].transform.FindChild("Toggle").GetComponent<UIToggle>().value = ready;
 		teamBRows[rowIndex].SetActive(true);

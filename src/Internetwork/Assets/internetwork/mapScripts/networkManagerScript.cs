@@ -151,12 +151,12 @@ public class networkManagerScript : MonoBehaviour {
 
         if (level == 1)
         {
-            CancelInvoke("Temp");
-            Invoke("Temp", 1f);
+            CancelInvoke("AnnounceArrival");
+            Invoke("AnnounceArrival", 1f);
         }
     }
 
-    void Temp()
+    void AnnounceArrival()
     {
 		CharInfoObject = GameObject.Find("Character Info");
         
