@@ -47,7 +47,6 @@ namespace UnityEngine
 		bool active = true;
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 
 		public GameObject(string name) : this(name, false) {}
 

@@ -113,7 +113,7 @@ public class InGameGUIManagerScript : MonoBehaviour {
 	public void ExitYesButtonClicked() {
 		cis.gameOver = true;
 		Network.Disconnect();
-		Destroy(GameObject.Find("Network Manager").gameObject);
+		Destroy(GameObject.Find("Network Manager"));
 		Application.LoadLevel(0);
 	}
 
@@ -443,7 +443,7 @@ public class InGameGUIManagerScript : MonoBehaviour {
 
 	[RPC]
 	void ShowStatisticsPanel(int index) {
-		victoryHeader.GetComponent<UITexture>().mainTexture = victorious[index];
+		victoryHeader.mainTexture = victorious[index];
 		statisticsPanel.SetActive(true);
 		helperParent.SetActive(false);
 		rowsHeader.GetComponent<UITable>().Reposition();
